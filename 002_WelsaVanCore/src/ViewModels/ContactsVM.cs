@@ -2,6 +2,8 @@ using WelsaVan.Core.Models;
 using WelsaVan.Core.Services.Api;
 using WelsaVan.Core.Services.KeyStore;
 using System.Collections.ObjectModel;
+using Contacts = WelsaVan.Core.Models.Contacts;
+using Contact = WelsaVan.Core.Models.Contact;
 
 namespace WelsaVan.Core.ViewModels;
 
