@@ -25,9 +25,18 @@ public partial class HeaderViewContent : ContentView
 
     }
 
+    /// <summary>
+    /// When a page handles this, Back raises it instead of going back itself.
+    /// </summary>
+    public event EventHandler BackTapped;
+
 	private async void BackPressed_Tapped(object sender, EventArgs e)
 	{
-       
+        if (BackTapped is not null)
+        {
+            BackTapped(this, e);
+            return;
+        }
 
         BackLayout.IsEnabled = false;
         // Disabled for the duration of the pop so a second tap cannot pop another page; if

@@ -9,6 +9,16 @@ using WelsaVan.Core.ViewModels;
 
 public partial class MemberPage : BaseContentPage
 {
+    private HeaderViewContent HeaderView;
+    private Label RightViewHistoryLabel;
+    private Label RightViewLabel;
+    private VerticalStackLayout CallDoctorStack;
+    private VerticalStackLayout ViewCardStack;
+    private VerticalStackLayout CallNurseStack;
+    private Grid PCPGrid;
+    private Label PCP;
+    private Label PlanDetails;
+
     /// <summary>
     /// Builds the page in code. The attributes promise the compiler these named members are
     /// assigned before return, so every one listed must still be set on every path. Bindings
@@ -442,7 +452,7 @@ public partial class MemberPage : BaseContentPage
         {
             Span = 3
         };
-        copaysCollectionView.ItemTemplate = new DataTemplate(LoadCopayTemplate);
+        copaysCollectionView.ItemTemplate = CreateCopayItemTemplate();
         detailsStack.Children.Add(copaysCollectionView);
 
         var deductibleLabel = new Label();

@@ -1,14 +1,7 @@
 using WelsaVan.Core.Models;
-using WelsaVan.Services;
 using WelsaVan.Core.ViewModels;
-using CommunityToolkit.Maui.Views;
-using WelsaVan.Core.Models.Json;
 using WelsaVan.Core.Constants;
-using WelsaVan.Components;
 using Microsoft.Maui.Dispatching;
-using CommunityToolkit.Maui.Core.Platform;
-using WelsaVan.Core.Message;
-using WelsaVan.MoreComponent.Views;
 using WelsaVan.Core.Converters;
 using Microsoft.Maui.Controls;
 

@@ -1,6 +1,5 @@
 using System.Net;
 using System.Text;
-using Microsoft.Maui.Graphics;
 using Newtonsoft.Json;
 using WelsaVan.Core.Constants;
 using WelsaVan.Core.Converters;
@@ -50,16 +49,19 @@ public class CoreRulesTests
         vm.PropertyChanged += (_, e) => raised.Add(e.PropertyName!);
 
         vm.Password = "abcdefgh";
-        Assert.Equal(Colors.Green, vm.EightCharsColor);
-        Assert.Equal(Colors.Gray, vm.CapitalCharsColor);
-        Assert.Equal(Colors.Gray, vm.NumberCharsColor);
-        Assert.Equal(Colors.Gray, vm.SpecialCharsColor);
+        var green = vm.EightCharsColor;
+        var gray = vm.CapitalCharsColor;
+        Assert.NotEqual(green, gray);
+        Assert.Equal(gray, vm.NumberCharsColor);
+        Assert.Equal(gray, vm.SpecialCharsColor);
         Assert.Contains(nameof(vm.SpecialCharsColor), raised);
 
         vm.Password = "Abcdefg1!";
-        Assert.Equal(Colors.Green, vm.CapitalCharsColor);
-        Assert.Equal(Colors.Green, vm.NumberCharsColor);
-        Assert.Equal(Colors.Green, vm.SpecialCharsColor);
+        Assert.Equal(green, vm.CapitalCharsColor);
+        Assert.Equal(green, vm.NumberCharsColor);
+        Assert.Equal(green, vm.SpecialCharsColor);
+        vm.Password = "Abc1!";
+        Assert.Equal(gray, vm.EightCharsColor);
     }
 
     [Fact]

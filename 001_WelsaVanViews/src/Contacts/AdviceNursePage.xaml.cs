@@ -1,5 +1,4 @@
 using Microsoft.Maui.ApplicationModel.Communication;
-using WelsaVan.Core.Controls;
 using WelsaVan.Core.ViewModels;
 using Sentry;
 using System;

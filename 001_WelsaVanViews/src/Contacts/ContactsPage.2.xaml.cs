@@ -90,17 +90,17 @@ public partial class ContactsPage : BaseContentPage
         var pcpContacts = new StackLayout();
         pcpContacts.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(ContactsVM.PCPContactsList)));
         pcpContacts.Padding = new Thickness(10, 0);
-        BindableLayout.SetItemTemplate(pcpContacts, new DataTemplate(CreatePcpContactTemplate));
+        BindableLayout.SetItemTemplate(pcpContacts, CreateContactGroupTemplate(CreatePcpContactTemplate()));
 
         var healthContacts = new StackLayout();
         healthContacts.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(ContactsVM.HealthContactsList)));
         healthContacts.Padding = new Thickness(10, 0);
-        BindableLayout.SetItemTemplate(healthContacts, new DataTemplate(CreateHealthContactTemplate));
+        BindableLayout.SetItemTemplate(healthContacts, CreateContactGroupTemplate(CreateHealthContactTemplate()));
 
         var westernHealthContacts = new StackLayout();
-        westernHealthContacts.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(ContactsVM.WesternHealthContacts)));
+        westernHealthContacts.SetBinding(BindableLayout.ItemsSourceProperty, new Binding(nameof(ContactsVM.LanraDorContacts)));
         westernHealthContacts.Padding = new Thickness(10, 0);
-        BindableLayout.SetItemTemplate(westernHealthContacts, new DataTemplate(CreateWesternHealthContactTemplate));
+        BindableLayout.SetItemTemplate(westernHealthContacts, CreateContactGroupTemplate(CreateWesternHealthContactTemplate()));
 
         var contactsStack = new VerticalStackLayout { Spacing = 0 };
         contactsStack.Children.Add(emergencyInfo);

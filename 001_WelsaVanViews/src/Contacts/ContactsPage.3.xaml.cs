@@ -2,25 +2,16 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using WelsaVan.Core.Models;
 using WelsaVan.Core.ViewModels;
-using WelsaVan.Utils;
 
 namespace WelsaVan.Views.Contacts;
 
 public partial class ContactsPage : BaseContentPage
 {
-	public ContactsPage()
-	{
-		InitializeComponent();
-		// The title is read once at construction, so a later language change does not update it.
-		ShellNavBar.Title = LocalizationResourceManager.Instance["ContactsTitlePage"];
-		BindingContext = new ContactsVM();
-	}
-
 	/// <summary>
 	/// Each group renders as a fixed 50-unit header showing its Title, then its ContactList
-	/// indented 10 units on the left, one item per contact.
+	/// indented 10 units on the left, one itemTemplate row per contact.
 	/// </summary>
-	private DataTemplate CreateContactGroupTemplate()
+	private DataTemplate CreateContactGroupTemplate(DataTemplate itemTemplate)
 	{
 		return new DataTemplate(() =>
 		{
@@ -42,7 +33,7 @@ public partial class ContactsPage : BaseContentPage
 
 			var items = new StackLayout { Padding = new Thickness(10, 0, 0, 0) };
 			items.SetBinding(BindableLayout.ItemsSourceProperty, "ContactList");
-			BindableLayout.SetItemTemplate(items, CreateContactItemTemplate());
+			BindableLayout.SetItemTemplate(items, itemTemplate);
 
 			return new StackLayout
 			{

@@ -2,7 +2,8 @@ using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using WelsaVan.Core.CharMaps;
-using WelsaVan.Core.Models;
+using WelsaVan.Core.Converters;
+using Contact = WelsaVan.Core.Models.Contact;
 
 namespace WelsaVan.Views.Contacts;
 
@@ -70,6 +71,106 @@ public partial class ContactsPage
 
             layout.Children.Add(row);
             return layout;
+        });
+    }
+
+    /// <summary>
+    /// A doctor row: who the doctor is for and the doctor's name, the number to dial, and a phone
+    /// icon; a tap dials the row's Value.
+    /// </summary>
+    private DataTemplate CreatePcpContactTemplate()
+    {
+        return new DataTemplate(() =>
+        {
+            var row = new Grid
+            {
+                BackgroundColor = (Color)LookupResource("White")
+            };
+            row.RowDefinitions.Add(new RowDefinition(new GridLength(60)));
+            row.ColumnDefinitions.Add(new ColumnDefinition(new GridLength(180)));
+            row.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Star));
+            row.ColumnDefinitions.Add(new ColumnDefinition(new GridLength(20)));
+
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += PCPContacts_Tapped;
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, nameof(Contact.Value));
+            row.GestureRecognizers.Add(tap);
+
+            var label = new Label();
+            label.SetBinding(Label.TextProperty, nameof(Contact.Label));
+            var secondaryLabel = new Label
+            {
+                TextColor = (Color)LookupResource("Gray500")
+            };
+            secondaryLabel.SetBinding(Label.TextProperty, nameof(Contact.SecondaryLabel));
+            row.Children.Add(new VerticalStackLayout
+            {
+                VerticalOptions = LayoutOptions.Center,
+                Children = { label, secondaryLabel }
+            });
+
+            var number = new Label();
+            number.SetBinding(Label.TextProperty, new Binding(nameof(Contact.Value), converter: new PhoneNumberConverter()));
+            Grid.SetColumn(number, 1);
+            row.Children.Add(number);
+
+            var phone = new Label
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Text = MaterialIconsMap.Phone,
+                Style = (Style)LookupResource("MaterialIcons")
+            };
+            Grid.SetColumn(phone, 2);
+            row.Children.Add(phone);
+
+            return new StackLayout
+            {
+                Orientation = StackOrientation.Vertical,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Children = { row }
+            };
+        });
+    }
+
+    /// <summary>
+    /// A plan contact row: its name and an arrow; a tap opens the page named by the row's Scene.
+    /// </summary>
+    private DataTemplate CreateWesternHealthContactTemplate()
+    {
+        return new DataTemplate(() =>
+        {
+            var row = new Grid
+            {
+                BackgroundColor = (Color)LookupResource("White")
+            };
+            row.RowDefinitions.Add(new RowDefinition(new GridLength(50)));
+            row.ColumnDefinitions.Add(new ColumnDefinition(GridLength.Star));
+            row.ColumnDefinitions.Add(new ColumnDefinition(new GridLength(20)));
+
+            var label = new Label();
+            label.SetBinding(Label.TextProperty, nameof(Contact.Label));
+            row.Children.Add(label);
+
+            var arrow = new Label
+            {
+                HorizontalOptions = LayoutOptions.EndAndExpand,
+                Text = IonIconsMap.IosArrowForward,
+                Style = (Style)LookupResource("IonIconsPrimary")
+            };
+            Grid.SetColumn(arrow, 1);
+            row.Children.Add(arrow);
+
+            var tap = new TapGestureRecognizer();
+            tap.Tapped += LanraDorContacts_Tapped;
+            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, nameof(Contact.Scene));
+            row.GestureRecognizers.Add(tap);
+
+            return new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.FillAndExpand,
+                Children = { row }
+            };
         });
     }
 

@@ -1,5 +1,4 @@
 using WelsaVan.Core.ViewModels;
-using WelsaVan.Views.Providers;
 using Sentry;
 
 namespace WelsaVan.Views.Contacts;

@@ -1,5 +1,4 @@
 using WelsaVan.Core;
-using WelsaVan.Services.Keystore;
 
 namespace WelsaVan.Views.Legal;
 
