@@ -59,11 +59,25 @@ sealed class Screen
             case Cell or View when item.List is not null:
                 return $"- {item.Text}";
             case Label label:
-                if (item.Text.Length > 0) return item.Text + tag;
+                if (item.Text.Length > 0) return item.Text + Hue(label.TextColor) + tag;
                 return name is not null ? $"(icon){tag}" : null;
             default:
                 return null;
         }
+    }
+
+    /// <summary>Red and green text is named, as the colour is what tells on the phone.</summary>
+    static string Hue(Color? color)
+    {
+        if (color is null) return string.Empty;
+        color.ToHsl(out var hue, out var saturation, out var luminosity);
+        if (saturation < 0.4 || luminosity < 0.15 || luminosity > 0.85) return string.Empty;
+        return (hue * 360) switch
+        {
+            < 12 or > 340 => " (red)",
+            > 90 and < 200 => " (green)",
+            _ => string.Empty
+        };
     }
 
     public static string TextOf(Element element) => element switch
