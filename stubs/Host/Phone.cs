@@ -3,6 +3,7 @@
 // does, shows pages as they come and go, answers dialogs from the next input line, and waits
 // after each command until the app has settled.
 using System.Diagnostics;
+using System.Globalization;
 using Microsoft.Maui.Animations;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Dispatching;
@@ -37,6 +38,8 @@ public sealed class Phone
     /// </summary>
     public static Phone Start(string preferencesFile, TextWriter output)
     {
+        // The phone's region: United States English.
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
         var phone = new Phone(output);
         DispatcherProvider.SetCurrent(phone.ui);
         Device.Install(preferencesFile, output);
@@ -111,7 +114,7 @@ public sealed class Phone
 
     Task<string> Ask(string text)
     {
-        question = text;
+        question = text.Replace("\r", "").Replace('\n', ' ');
         answer = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
         return answer.Task;
     }

@@ -16,6 +16,7 @@ sealed class Screen
 
     readonly List<Item> items = new();
     readonly Dictionary<Element, string> names = new(ReferenceEqualityComparer.Instance);
+    int unnamed;
 
     public Screen(Element root)
     {
@@ -54,6 +55,8 @@ sealed class Screen
                 return $"[{(box.IsChecked ? "x" : " ")}] check box{tag}";
             case Switch toggle:
                 return $"({(toggle.IsToggled ? "on" : "off")}) switch{tag}";
+            case Image { Source: FileImageSource { File: { Length: > 0 } file } }:
+                return $"[image {file}]";
             case ActivityIndicator:
                 return "(busy)";
             case Cell or View when item.List is not null:
@@ -100,6 +103,8 @@ sealed class Screen
     {
         if (element is VisualElement { IsVisible: false }) return;
         Name(element);
+        if (element is InputView or CheckBox or Switch or DatePicker && !names.ContainsKey(element))
+            names[element] = element.GetType().Name + (++unnamed);
 
         if (element is ListView listView)
         {

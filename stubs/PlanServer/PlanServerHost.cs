@@ -143,14 +143,14 @@ public static class PlanServerHost
             if (BillFor(a, subscriberId) is not { } b) return NoBill();
             var invoice = new
             {
-                INVOICEID = b.InvoiceId, BALANCE = b.Balance, DUEDATE = PlanStore.Iso(PlanStore.Day(b.DueDay)),
-                BILLDATE = PlanStore.Iso(PlanStore.Day(b.BillDay)), BILLEDAMOUNT = b.BilledAmount, BILLMESSAGE = b.BillMessage,
+                INVOICEID = b.InvoiceId, BALANCE = b.Balance, DUEDATE = PlanStore.Shown(PlanStore.Day(b.DueDay)),
+                BILLDATE = PlanStore.Shown(PlanStore.Day(b.BillDay)), BILLEDAMOUNT = b.BilledAmount, BILLMESSAGE = b.BillMessage,
             };
             var payments = b.Payments.OrderBy(p => -p.Day).Select(p => new
             {
-                amount = p.Amount.ToString("0.00", PlanStore.Inv), paymentDate = PlanStore.Iso(PlanStore.Day(p.Day)),
+                amount = p.Amount.ToString("0.00", PlanStore.Inv), paymentDate = PlanStore.Shown(PlanStore.Day(p.Day)),
                 transactionId = p.TransactionId, paymentType = p.PaymentType, receiptCode = p.ReceiptCode, status = p.Status,
-                receiptCreateDate = PlanStore.Iso(PlanStore.Day(p.Day)),
+                receiptCreateDate = PlanStore.Shown(PlanStore.Day(p.Day)),
             }).ToList();
             return Json(new { invoice, balance = new { payments, balance = PlanStore.Dollars(b.Balance) } });
         }));
