@@ -24,6 +24,7 @@ public sealed class Phone
     TaskCompletionSource<string>? answer;
     string? question;
     int requestsInFlight;
+    long lastRequestEvent = Stopwatch.GetTimestamp();
 
     Phone(TextWriter output)
     {
@@ -89,17 +90,21 @@ public sealed class Phone
         page.Handler = handler;
     }
 
-    /// <summary>HTTP requests still on their way, from the runtime's own diagnostics.</summary>
+    /// <summary>
+    /// HTTP requests still on their way, sent by the app or being answered by the plan server,
+    /// from the runtime's own diagnostics.
+    /// </summary>
     void CountRequests()
     {
         DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
         {
-            if (listener.Name != "HttpHandlerDiagnosticListener") return;
+            if (listener.Name is not ("HttpHandlerDiagnosticListener" or "Microsoft.AspNetCore")) return;
             listener.Subscribe(new Observer<KeyValuePair<string, object?>>(e =>
             {
-                if (e.Key.EndsWith("HttpRequestOut.Start")) Interlocked.Increment(ref requestsInFlight);
-                else if (e.Key.EndsWith("HttpRequestOut.Stop")) Interlocked.Decrement(ref requestsInFlight);
-            }), (_, _, _) => true);
+                Volatile.Write(ref lastRequestEvent, Stopwatch.GetTimestamp());
+                if (e.Key.EndsWith("HttpRequestOut.Start") || e.Key.EndsWith("HttpRequestIn.Start")) Interlocked.Increment(ref requestsInFlight);
+                else if (e.Key.EndsWith("HttpRequestOut.Stop") || e.Key.EndsWith("HttpRequestIn.Stop")) Interlocked.Decrement(ref requestsInFlight);
+            }), (name, _, _) => name.Contains("HttpRequestOut") || name.Contains("HttpRequestIn"));
         }));
     }
 
@@ -248,9 +253,9 @@ public sealed class Phone
     }
 
     /// <summary>
-    /// Waits until nothing is queued on the UI thread, no request is on its way, no animation runs
-    /// and every handler has finished (or all has been quiet a while, for handlers that only wait
-    /// on a timer), or until a dialog waits for an answer.
+    /// Waits until nothing is queued on the UI thread or the thread pool, no request is on its way,
+    /// no animation runs and every handler has finished (or all has been quiet a while, for
+    /// handlers that only wait on a timer), or until a dialog waits for an answer.
     /// </summary>
     void Settle()
     {
@@ -258,8 +263,10 @@ public sealed class Phone
         while (deadline.Elapsed < TimeSpan.FromSeconds(60))
         {
             if (answer is not null) return;
-            var quiet = ui.QuietFor;
-            if (ui.IsIdle && quiet > TimeSpan.FromMilliseconds(30) && Volatile.Read(ref requestsInFlight) == 0 && !ticker.IsRunning
+            var sinceRequest = Stopwatch.GetElapsedTime(Volatile.Read(ref lastRequestEvent));
+            var quiet = ui.QuietFor < sinceRequest ? ui.QuietFor : sinceRequest;
+            if (ui.IsIdle && quiet > TimeSpan.FromMilliseconds(30) && Volatile.Read(ref requestsInFlight) == 0
+                && ThreadPool.PendingWorkItemCount == 0 && !ticker.IsRunning
                 && (ui.Operations == 0 || quiet > TimeSpan.FromMilliseconds(300)))
             {
                 if (!ui.Invoke(ShowCurrent)) return;
