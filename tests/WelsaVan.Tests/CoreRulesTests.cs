@@ -165,7 +165,8 @@ public class CoreRulesTests
         Assert.False(vm.IsFamilyPlan);
     }
 
-    sealed class AnswerHandler(string json) : HttpMessageHandler
+    /// <summary>The service answering every request with the given JSON.</summary>
+    internal sealed class AnswerHandler(string json) : HttpMessageHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
             Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json) });

@@ -1,4 +1,3 @@
-using System.Net;
 using WelsaVan.Core.Helpers;
 using WelsaVan.Core.Models;
 using WelsaVan.Core.Services.Api;
@@ -13,7 +12,7 @@ namespace WelsaVan.Tests;
 public class ViewModelRuleTests
 {
     static Api Answering(string json) =>
-        new(new SingletonHttpClient(new HttpClient(new AnswerHandler(json))));
+        new(new SingletonHttpClient(new HttpClient(new CoreRulesTests.AnswerHandler(json))));
 
     [Fact]
     public void Card_names_the_network_sizes_long_names_and_picks_limits_and_logo()
@@ -84,11 +83,5 @@ public class ViewModelRuleTests
         Assert.True(billing.IsEmpty);
         billing.Invoice = new Invoice { BilledAmount = 1248.6m };
         Assert.Equal("$1,248.60", billing.BilledAmount);
-    }
-
-    sealed class AnswerHandler(string json) : HttpMessageHandler
-    {
-        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken) =>
-            Task.FromResult(new HttpResponseMessage(HttpStatusCode.OK) { Content = new StringContent(json) });
     }
 }
