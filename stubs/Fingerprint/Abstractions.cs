@@ -33,7 +33,6 @@ public class FingerprintAuthenticationResult
 {
     public bool Authenticated => Status == FingerprintAuthenticationResultStatus.Succeeded;
     public FingerprintAuthenticationResultStatus Status { get; set; }
-    public string ErrorMessage { get; set; } = string.Empty;
 }
 
 public interface IFingerprint

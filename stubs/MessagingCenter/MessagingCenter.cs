@@ -15,12 +15,6 @@ public static class MessagingCenter
                 (sender, args) => callback((TSender)sender, (TArgs)args!)));
     }
 
-    public static void Unsubscribe<TSender, TArgs>(object subscriber, string message) where TSender : class
-    {
-        lock (subscriptions)
-            subscriptions.RemoveAll(s => s.Subscriber.Target == subscriber && s.Sender == typeof(TSender) && s.Args == typeof(TArgs) && s.Message == message);
-    }
-
     public static void Send<TSender, TArgs>(TSender sender, string message, TArgs args) where TSender : class
     {
         List<Subscription> matching;

@@ -19,9 +19,6 @@ public sealed class MopupService
         return Task.CompletedTask;
     }
 
-    public Task PopAsync(bool animate = true) =>
-        _stack.Count == 0 ? Task.CompletedTask : RemovePageAsync(_stack[^1], animate);
-
     public Task PopAllAsync(bool animate = true)
     {
         while (_stack.Count > 0)
