@@ -50,18 +50,22 @@ public partial class ProviderPage : BaseContentPage
             return;
         IsNavigating = true;
         Sentry.SentrySdk.AddBreadcrumb("ProviderPage Map Doctor Tapped");
-        if (DeviceInfo.Platform == DevicePlatform.iOS)
+        try
         {
-            // The address is appended as given, so it must already be in a form the maps URL query
-            // accepts.
-            await Launcher.OpenAsync("https://maps.apple.com/?q=" + _providerVM.ProviderMapNavigationAddress);
+            if (DeviceInfo.Platform == DevicePlatform.iOS)
+            {
+                // The address is appended as given, so it must already be in a form the maps URL query
+                // accepts.
+                await Launcher.OpenAsync("https://maps.apple.com/?q=" + _providerVM.ProviderMapNavigationAddress);
+            }
+            else if (DeviceInfo.Platform == DevicePlatform.Android)
+            {
+                // Android resolves geo:0,0 with a query through whatever maps app handles geo URIs;
+                // other platforms open nothing.
+                await Launcher.OpenAsync("geo:0,0?q=" + _providerVM.ProviderMapNavigationAddress);
+            }
         }
-        else if (DeviceInfo.Platform == DevicePlatform.Android)
-        {
-            // Android resolves geo:0,0 with a query through whatever maps app handles geo URIs;
-            // other platforms open nothing.
-            await Launcher.OpenAsync("geo:0,0?q=" + _providerVM.ProviderMapNavigationAddress);
-        }
+        catch { }
         IsNavigating = false;
     }
 }

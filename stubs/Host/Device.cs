@@ -1,5 +1,6 @@
 // Stand-ins for the phone's device services (no device here): preferences kept in a file, and a
-// dialer, browser and launcher that print what they are asked. The platform installs these
+// dialer, browser and launcher that print what they are asked (the launcher throws, as Android does,
+// for a map link when the phone has no maps app). The platform installs these
 // through MAUI's internal SetDefault/SetCurrent; the host does the same by reflection.
 using System.Globalization;
 using System.Reflection;
@@ -15,12 +16,12 @@ namespace Host;
 
 static class Device
 {
-    public static void Install(string preferencesFile, TextWriter output)
+    public static void Install(string preferencesFile, TextWriter output, bool mapsApp)
     {
         Set(typeof(Preferences), "SetDefault", new FilePreferences(preferencesFile));
         Set(typeof(PhoneDialer), "SetDefault", new PrintingDialer(output));
         Set(typeof(Browser), "SetDefault", new PrintingBrowser(output));
-        Set(typeof(Launcher), "SetDefault", new PrintingLauncher(output));
+        Set(typeof(Launcher), "SetDefault", new PrintingLauncher(output, mapsApp));
         Set(typeof(DeviceInfo), "SetCurrent", new PhoneInfo());
         Set(typeof(AppInfo), "SetCurrent", new PhoneAppInfo());
         Set(typeof(Connectivity), "SetCurrent", new OnlineConnectivity());
@@ -98,12 +99,13 @@ static class Device
         }
     }
 
-    sealed class PrintingLauncher(TextWriter output) : ILauncher
+    sealed class PrintingLauncher(TextWriter output, bool mapsApp) : ILauncher
     {
-        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(mapsApp || uri.Scheme != "geo");
 
         public Task<bool> OpenAsync(Uri uri)
         {
+            if (!mapsApp && uri.Scheme == "geo") throw new InvalidOperationException($"No app can open {uri.OriginalString}");
             output.WriteLine($"[launcher] {uri.OriginalString}");
             return Task.FromResult(true);
         }

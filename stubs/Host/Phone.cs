@@ -35,15 +35,16 @@ public sealed class Phone
 
     /// <summary>
     /// Starts the phone with its preferences kept in <paramref name="preferencesFile"/>; device
-    /// services and the plan server print to <paramref name="output"/> and standard output.
+    /// services and the plan server print to <paramref name="output"/> and standard output. Without
+    /// <paramref name="mapsApp"/> no app on the phone opens map (geo:) links.
     /// </summary>
-    public static Phone Start(string preferencesFile, TextWriter output)
+    public static Phone Start(string preferencesFile, TextWriter output, bool mapsApp = true)
     {
         // The phone's region: United States English.
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("en-US");
         var phone = new Phone(output);
         DispatcherProvider.SetCurrent(phone.ui);
-        Device.Install(preferencesFile, output);
+        Device.Install(preferencesFile, output, mapsApp);
         var server = PlanServer.PlanServerHost.StartAsync().GetAwaiter().GetResult();
         Environment.SetEnvironmentVariable("WELSAVAN_SERVER", server);
         output.WriteLine($"[host] plan server at {server}");

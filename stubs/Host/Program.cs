@@ -6,7 +6,7 @@ var preferences = Path.Combine(AppContext.BaseDirectory, "preferences.json");
 for (var i = 0; i + 1 < args.Length; i++)
     if (args[i] == "--preferences") preferences = args[i + 1];
 
-var phone = Phone.Start(preferences, Console.Out);
+var phone = Phone.Start(preferences, Console.Out, mapsApp: !args.Contains("--no-maps-app"));
 Console.Write(phone.Show());
 Console.Write("> ");
 while (Console.ReadLine() is { } line)

@@ -39,6 +39,17 @@ public class ContactsBillingSettingsJobTests
     }
 
     [Fact]
+    public void Map_links_that_no_app_opens_leave_the_pages_answering_taps()
+    {
+        using var phone = new PhoneSession(Accepted, "--no-maps-app");
+        phone.SignIn("robin.quill@example.com", "Harbor#2026");
+        phone.Do("tap Contacts", "tap Customer Service", "tap Address", "tap Phone", "back", "tap Member", "tap Primary Care Provider", "tap OK", "tap Address", "tap Call Doctor");
+        Assert.DoesNotContain("[host] the app failed", phone.Transcript);
+        Assert.Contains("[dialer] 5550100199", phone.Transcript);
+        Assert.Contains("[dialer] 9165550142", phone.Transcript);
+    }
+
+    [Fact]
     public void Job11_billing_shows_the_bill_and_opens_pay_now_and_the_statement()
     {
         using var phone = new PhoneSession(Accepted);

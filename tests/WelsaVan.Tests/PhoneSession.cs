@@ -15,11 +15,11 @@ sealed class PhoneSession : IDisposable
     readonly string preferences;
     int read;
 
-    public PhoneSession(string? preferencesJson = null)
+    public PhoneSession(string? preferencesJson = null, params string[] hostArgs)
     {
         preferences = Path.Combine(Path.GetTempPath(), $"welsavan-{Guid.NewGuid():N}.json");
         if (preferencesJson is not null) File.WriteAllText(preferences, preferencesJson);
-        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--preferences", preferences])
+        var start = new ProcessStartInfo("dotnet", [Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--preferences", preferences, .. hostArgs])
         {
             RedirectStandardInput = true,
             RedirectStandardOutput = true,

@@ -186,8 +186,8 @@ public partial class CardPopup : BaseContentPage
 
         async Task HandleFax()
         {
-                // Unanchored, so any run of nine digits passes. Ten or more digits also match.
-                Regex numRegex = new(@"[0-9]{9}", RegexOptions.None, TimeSpan.FromSeconds(2));
+                // Exactly ten digits: the area code and the number.
+                Regex numRegex = new(@"^[0-9]{10}$", RegexOptions.None, TimeSpan.FromSeconds(2));
                 string regexStrip = @"\D"; //Anything that is not a digit 
                 // maxLength 14 leaves room for a formatted entry such as "(555) 123-4567", which
                 // is exactly 14 characters.
@@ -195,7 +195,7 @@ public partial class CardPopup : BaseContentPage
                 if (!String.IsNullOrEmpty(result) && result != "Cancel")
                 {
                         // All non-digits are stripped first, so punctuation and spaces in the
-                        // entry do not count against the nine digits.
+                        // entry do not count against the ten digits.
                         if (numRegex.IsMatch(Regex.Replace(result, regexStrip, String.Empty, RegexOptions.None, TimeSpan.FromSeconds(2))))
                         {
                                 // Sends the digits with a leading "1", e.g. "(555) 123-4567"

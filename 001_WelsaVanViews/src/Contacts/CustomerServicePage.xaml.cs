@@ -25,19 +25,22 @@ public partial class CustomerServicePage : BaseContentPage
         
         SentrySdk.AddBreadcrumb("CS Page Map Tapped");
         
-        if (DeviceInfo.Platform == DevicePlatform.iOS)
+        try
         {
-            // iOS opens Apple Maps by web link, Android uses a geo: URI; other platforms do
-            // nothing.
-            await Launcher.OpenAsync("https://maps.apple.com/?q=" + _customerServiceVM.AddressMapNavigationFormatted);
+            if (DeviceInfo.Platform == DevicePlatform.iOS)
+            {
+                // iOS opens Apple Maps by web link, Android uses a geo: URI; other platforms do
+                // nothing.
+                await Launcher.OpenAsync("https://maps.apple.com/?q=" + _customerServiceVM.AddressMapNavigationFormatted);
+            }
+            else if (DeviceInfo.Platform == DevicePlatform.Android)
+            {
+                await Launcher.OpenAsync("geo:0,0?q=" + _customerServiceVM.AddressMapNavigationFormatted);
+            }
         }
-        else if (DeviceInfo.Platform == DevicePlatform.Android)
-        {
-            await Launcher.OpenAsync("geo:0,0?q=" + _customerServiceVM.AddressMapNavigationFormatted);
-        }
+        catch { }
         
-        // Reached only if OpenAsync returns; an exception from the launcher skips this reset and
-        // leaves further taps ignored.
+        // A launcher failure (no app for the link) is swallowed so the flag is always reset.
         IsNavigating = false;
 
     }

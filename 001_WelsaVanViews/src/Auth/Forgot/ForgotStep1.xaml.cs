@@ -69,7 +69,10 @@ namespace WelsaVan.Views.Auth.Forgot
             {
                 Shell.Current.GoToAsync($"//{nameof(LoginPage)}");
             }
-            Navigation.PopAsync();
+            else
+            {
+                Navigation.PopAsync();
+            }
             IsNavigating = false;
         }
     }

@@ -18,7 +18,7 @@ public partial class SignupStep1Page : BaseContentPage
 		InitializeComponent();
 
 		// Must follow InitializeComponent, which creates the BirthDate picker.
-		BirthDate.MaximumDate = DateTime.Today + TimeSpan.FromDays(365);
+		BirthDate.MaximumDate = DateTime.Today;
 	}
 
 	async void Next_Tapped(object sender, EventArgs e)
