@@ -1,3 +1,4 @@
+using System.Globalization;
 using WelsaVan.Core.Constants;
 using WelsaVan.Core.Models;
 using WelsaVan.Core.Services.Api;
@@ -67,6 +68,8 @@ public class ServiceTests
     [Fact]
     public async Task Sign_up_finds_the_pending_member_verifies_the_email_and_creates_an_account_whose_password_changes()
     {
+        // A phone whose dates are written 12.04.1990.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         var missing = await Auth.AccountPending("Bell", "95814", new DateTime(1990, 4, 12), "", "0000");
         Assert.Equal(404, missing.StatusCode);
         var pending = await Auth.AccountPending("Bell", "95814", new DateTime(1990, 4, 12), "", "4321");

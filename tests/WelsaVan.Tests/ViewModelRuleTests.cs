@@ -1,3 +1,4 @@
+using System.Globalization;
 using WelsaVan.Core.Helpers;
 using WelsaVan.Core.Models;
 using WelsaVan.Core.Services.Api;
@@ -40,6 +41,7 @@ public class ViewModelRuleTests
         Assert.False(single.IsPCP);
         Assert.False(single.ShowRx);
         Assert.Equal("High Deductible Health Plan", single.PlanType);
+        Assert.Equal("", new CardVM(new SubMember { PrimaryCareProvider = new Pcp { MedicalGroup = null! } }, hsa, null!).MedicalGroup);
     }
 
     [Fact]
@@ -71,7 +73,7 @@ public class ViewModelRuleTests
     }
 
     [Fact]
-    public async Task Billing_shows_a_credit_as_cr_and_notes_when_there_are_no_payments()
+    public async Task Billing_shows_a_credit_as_cr_notes_when_there_are_no_payments_and_reads_amounts_in_any_culture()
     {
         var service = new MemberService();
         service.SetCurrentSubMember(new SubMember { SubscriberId = "S100" });
@@ -81,6 +83,10 @@ public class ViewModelRuleTests
 
         Assert.Equal("$12.50 CR", billing.BilledAmount);
         Assert.True(billing.IsEmpty);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        var paid = new BillingVM(service, null!, Answering("{\"invoice\":{\"INVOICEID\":\"INV-2\"},\"balance\":{\"payments\":[{\"amount\":1125.15}]}}"), null!);
+        await paid.LoadBilling();
+        Assert.Equal(1125.15m, Assert.Single(paid.Payments).Amount);
         billing.Invoice = new Invoice { BilledAmount = 1248.6m };
         Assert.Equal("$1,248.60", billing.BilledAmount);
     }

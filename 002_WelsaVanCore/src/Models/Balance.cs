@@ -1,6 +1,7 @@
 namespace WelsaVan.Core.Models;
 
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json;
 
 /// <summary>
@@ -26,12 +27,12 @@ public class Payment
         get
         {
             // Text that fails to parse, such as "$12.50" with a symbol, gives 0 rather than
-            // throwing. Parsing follows the current culture.
-            if (!decimal.TryParse(_amount, out var result))
+            // throwing. The service writes a dot decimal point whatever the phone's culture.
+            if (!decimal.TryParse(_amount, NumberStyles.Number, CultureInfo.InvariantCulture, out var result))
                 return 0;
             return result;
         }
-        set => _amount = value.ToString();
+        set => _amount = value.ToString(CultureInfo.InvariantCulture);
     }
 
     [JsonProperty("paymentDate")]

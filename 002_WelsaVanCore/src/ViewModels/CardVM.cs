@@ -78,7 +78,7 @@ namespace WelsaVan.Core.ViewModels
                 }
                 else
                 {
-                    return Member.PrimaryCareProvider.MedicalGroup.Trim();
+                    return Member.PrimaryCareProvider.MedicalGroup?.Trim() ?? "";
                 }
             }
         }

@@ -88,15 +88,14 @@ public class ForgotPasswordVM : BaseVM
                 if (Application.Current?.MainPage is not null)
                     await Application.Current.MainPage.DisplayAlert("Error", error, "OK");
             }
-            // Success only when there is no error text; a null result has no error text here, so
-            // it returns true.
-            return string.IsNullOrEmpty(result?.Error);
+            // Success only when there is a result with no error text.
+            return result != null && string.IsNullOrEmpty(result.Error);
         }
         else
         {
             var result = await _auth.ResetPassword(_email, _code, _password1);
-            // Turns the code label red after every reset attempt, whatever the outcome.
-            CodeLabelColor = red;
+            // Turns the code label red when the reset is refused.
+            CodeLabelColor = result ? blackText : red;
             return result;
         }
     }

@@ -17,7 +17,7 @@ public class ProviderVM(SubMember member)
     public string ProviderId => _pcp.Id;
     public string ProviderGender => _pcp.Gender;
     public string ProviderPhoneNumber => _pcp.Phone;
-    public string PlanMedicalGroup => _pcp.MedicalGroup.Trim();
+    public string PlanMedicalGroup => _pcp.MedicalGroup?.Trim() ?? string.Empty;
     public string PlanEffectiveDate => _pcp.EffectiveDate.ToString("MM/dd/yyyy");
 
     public List<string> ProviderLanguages => _pcp.Languages;

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 
 using Sentry;
 
+using System.Globalization;
 using System.Net.Http.Headers;
 
 namespace WelsaVan.Core.Services.Auth;
@@ -112,7 +113,7 @@ public class Auth : IAuth
             FormUrlEncodedContent content = new(new Dictionary<string, string>()
             {
                     { "email", email },
-                    { "code", code.Trim().ToUpper() },
+                    { "code", code.Trim().ToUpperInvariant() },
                     { "newPassword", newPass }
             });
 
@@ -175,7 +176,7 @@ public class Auth : IAuth
             {
                 { "lastName", lastName.Trim() },
                 { "zipCode", zipCode.Trim() },
-                { "birthday", birthday.ToString("MM/dd/yyyy") }
+                { "birthday", birthday.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) }
             };
 
             if (!string.IsNullOrEmpty(memberId))
@@ -225,7 +226,7 @@ public class Auth : IAuth
             // The email is lower-cased here but only trimmed in ResetPasswordCode.
             FormUrlEncodedContent content = new(new Dictionary<string, string>()
             {
-                    { "email", email.Trim().ToLower() }
+                    { "email", email.Trim().ToLowerInvariant() }
             });
 
             // The token is set as a bare scheme with no parameter. It stays on the shared client's
@@ -254,7 +255,7 @@ public class Auth : IAuth
         {
             FormUrlEncodedContent content = new(new Dictionary<string, string>()
             {
-                    { "verificationCode", code.Trim().ToUpper()  }
+                    { "verificationCode", code.Trim().ToUpperInvariant()  }
             });
 
             _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(createUserToken);
