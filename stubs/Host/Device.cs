@@ -101,11 +101,13 @@ static class Device
 
     sealed class PrintingLauncher(TextWriter output, bool mapsApp) : ILauncher
     {
-        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(mapsApp || uri.Scheme != "geo");
+        bool Opens(Uri uri) => mapsApp || uri.Scheme != "geo";
+
+        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(Opens(uri));
 
         public Task<bool> OpenAsync(Uri uri)
         {
-            if (!mapsApp && uri.Scheme == "geo") throw new InvalidOperationException($"No app can open {uri.OriginalString}");
+            if (!Opens(uri)) throw new InvalidOperationException($"No app can open {uri.OriginalString}");
             output.WriteLine($"[launcher] {uri.OriginalString}");
             return Task.FromResult(true);
         }
@@ -116,7 +118,7 @@ static class Device
             return Task.FromResult(true);
         }
 
-        public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+        public Task<bool> TryOpenAsync(Uri uri) => Opens(uri) ? OpenAsync(uri) : Task.FromResult(false);
     }
 
     /// <summary>An Android phone.</summary>
