@@ -69,7 +69,7 @@ public class ViewModelRuleTests
 
         memberVM.GetMember.PlanEffectiveDate = DateTimeOffset.Now.AddDays(30);
         contacts.ResetVM();
-        Assert.False(contacts.IsPCPSectionVisibile);
+        Assert.False(contacts.IsPCPSectionVisible);
     }
 
     [Fact]

@@ -49,12 +49,8 @@ public class Pcp
         [JsonProperty("gender")]
         public string Gender { get; set; } = string.Empty;
 
-        /// <summary>
-        /// The property name is spelled PrimaryLaguage while the JSON key is "primaryLanguage", so
-        /// renaming the property does not change the wire format.
-        /// </summary>
         [JsonProperty("primaryLanguage")]
-        public string PrimaryLaguage { get; set; } = string.Empty;
+        public string PrimaryLanguage { get; set; } = string.Empty;
 
         [JsonProperty("address1")]
         public string Address1 { get; set; } = string.Empty;

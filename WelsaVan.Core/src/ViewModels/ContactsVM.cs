@@ -23,7 +23,7 @@ public class ContactsVM : BaseVM
         _memberVM = memberVM;
 
         // The provider section is only filled once the plan has started and there is at least one
-        // member, so IsPCPSectionVisibile stays false otherwise.
+        // member, so IsPCPSectionVisible stays false otherwise.
         if (IsPlanEffective(memberVM.GetMember.PlanEffectiveDate) && _memberVM.Members.Count > 0) _pcpContacts.Add(GetPCPContacts());
         _healthContacts.Add(GetHealthContacts());
         _soltavikContacts.Add(GetLanraDorContacts());
@@ -35,7 +35,7 @@ public class ContactsVM : BaseVM
 
     public ObservableCollection<Contacts> LanraDorContacts { get => _soltavikContacts; }
 
-    public bool IsPCPSectionVisibile => _pcpContacts.Count > 0;
+    public bool IsPCPSectionVisible => _pcpContacts.Count > 0;
 
 
     #region Contact List Methods
@@ -44,10 +44,10 @@ public class ContactsVM : BaseVM
     private Contacts GetPCPContacts()
     {
         // PCP section has different titles, and numbers are based on the current member and that members plan options
-        var loginMemberName = _memberVM.Members.Count > 1 ? "s" : string.Empty;
+        var plural = _memberVM.Members.Count > 1 ? "s" : string.Empty;
         // Plural title when more than one member is listed, e.g. two members give "Primary Care
         // Providers".
-        string title = $"Primary Care Provider{loginMemberName}";
+        string title = $"Primary Care Provider{plural}";
 
         // One entry per member; members without a provider get a placeholder row with no number
         // rather than being skipped.

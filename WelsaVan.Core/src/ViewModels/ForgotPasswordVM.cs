@@ -50,11 +50,11 @@ public class ForgotPasswordVM : BaseVM
         {
             // Theme resources replace the defaults; the cast throws if the key holds something
             // other than a Color.
-            if (Application.Current.Resources.TryGetValue("Tertiary", out var greentobj))
-                greenA100 = (Color)greentobj;
+            if (Application.Current.Resources.TryGetValue("Tertiary", out var greenColor))
+                greenA100 = (Color)greenColor;
 
-            if (Application.Current.Resources.TryGetValue("White", out var whitetobj))
-                disabledLightText = (Color)whitetobj;
+            if (Application.Current.Resources.TryGetValue("White", out var whiteColor))
+                disabledLightText = (Color)whiteColor;
         }
 
         _emailLabelColor = blackText;
@@ -179,11 +179,9 @@ public class ForgotPasswordVM : BaseVM
     /// </summary>
     private bool ValidatePassword()
     {
-        string password1 = _password1;
+        bool isPasswordValid = Validators.IsPasswordValid(_password1);
 
-        bool validatePasswordLength = Validators.IsPasswordValid(password1);
-
-        if (validatePasswordLength)
+        if (isPasswordValid)
         {
             Password1LabelColor = blackText;
             if (_password1 == _password2)

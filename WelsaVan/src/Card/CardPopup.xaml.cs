@@ -162,15 +162,15 @@ public partial class CardPopup : BaseContentPage
 
         async Task HandleEmail()
         {
-                string Emailresult = await DisplayPromptAsync("Who Would you like to email this card to?", "By tapping \"Send\" I authorize the recipient of this card to access the protected health information contained therein.", "Send");
+                string emailResult = await DisplayPromptAsync("Who Would you like to email this card to?", "By tapping \"Send\" I authorize the recipient of this card to access the protected health information contained therein.", "Send");
                 // The prompt returns null when cancelled, which the null-or-empty check catches.
-                if (!String.IsNullOrEmpty(Emailresult) && Emailresult != "Cancel")
+                if (!String.IsNullOrEmpty(emailResult) && emailResult != "Cancel")
                 {
-                        if (emailRegex.IsMatch(Emailresult))
+                        if (emailRegex.IsMatch(emailResult))
                         {
-                                if (await cardVM.SendEmail(cardVM.Member.Id, Emailresult))
+                                if (await cardVM.SendEmail(cardVM.Member.Id, emailResult))
                                 {
-                                        DisplayEmailSuccess(Emailresult);
+                                        DisplayEmailSuccess(emailResult);
                                 }
                                 else
                                 {
