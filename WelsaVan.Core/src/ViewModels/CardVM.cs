@@ -203,12 +203,12 @@ namespace WelsaVan.Core.ViewModels
         {
             // The anonymous object's property names form the request fields, and the result is
             // whatever PostAsync reports.
-            return await Api.PostAsync(UrlConstants.EmailCard, (object)new { MemberId = memberId, Email = email });
+            return await Api.PostAsync(UrlConstants.EmailCard, new { MemberId = memberId, Email = email });
         }
 
         public async Task<bool> SendFax(string memberId, string fax)
         {
-            return await Api.PostAsync(UrlConstants.FaxCard, (object)new { MemberId = memberId, Fax = fax });
+            return await Api.PostAsync(UrlConstants.FaxCard, new { MemberId = memberId, Fax = fax });
         }
 
         public string GetMemberEmail()

@@ -114,8 +114,7 @@ public class Api : IApi
         var dictionary = JsonConvert.DeserializeObject<Dictionary<string, string>>(JsonConvert.SerializeObject(data));
         dictionary ??= new Dictionary<string, string>();
 
-        FormUrlEncodedContent content = new(dictionary);
-        return content;
+        return new FormUrlEncodedContent(dictionary);
     }
 
     public void SetAuthToken(string token)

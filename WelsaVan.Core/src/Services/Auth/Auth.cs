@@ -52,8 +52,7 @@ public class Auth : IAuth
             _client.DefaultRequestHeaders.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded; charset=utf-8");
             FormUrlEncodedContent content = new(authValues);
 
-            HttpResponseMessage response;
-            response = await _client.PostAsync(oktaTokenUrl, content);
+            HttpResponseMessage response = await _client.PostAsync(oktaTokenUrl, content);
 
             string json = await response.Content.ReadAsStringAsync();
             // Error responses are parsed as well as successes, so on a rejected login the caller
@@ -291,8 +290,7 @@ public class Auth : IAuth
 
             _client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(createUserToken);
 
-            HttpResponseMessage responseMessage;
-            responseMessage = await _client.PutAsync(string.Format(UrlConstants.UserPending, userId), content);
+            HttpResponseMessage responseMessage = await _client.PutAsync(string.Format(UrlConstants.UserPending, userId), content);
 
             if (!responseMessage.IsSuccessStatusCode)
             {
