@@ -5,8 +5,8 @@ using WelsaVan.Core.ViewModels;
 namespace WelsaVan.Tests;
 
 /// <summary>
-/// Jobs 1-5 walked on the phone stand-in from the sign-in page, each on a fresh phone and plan
-/// server; then the rules they rest on.
+/// Sign-in, password reset and change, and sign-up walked on the phone stand-in from the sign-in
+/// page, each on a fresh phone and plan server; then the rules they rest on.
 /// </summary>
 public class AccountJobTests
 {
@@ -14,7 +14,7 @@ public class AccountJobTests
     const string Accepted = "{\"legal\":\"True\"}";
 
     [Fact]
-    public void Job1_sign_in_with_password_accepting_the_legal_pages_once_and_keeping_the_email()
+    public void Sign_in_with_password_accepting_the_legal_pages_once_and_keeping_the_email()
     {
         using var phone = new PhoneSession();
         phone.Do("tap Sign In");
@@ -53,7 +53,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void Job2_sign_in_with_fingerprint_after_enabling_it()
+    public void Sign_in_with_fingerprint_after_enabling_it()
     {
         using var phone = new PhoneSession(Accepted);
         phone.Do("tap UseBioSwitch");
@@ -78,7 +78,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void Job3_forgot_password_resets_it_with_the_mailed_code()
+    public void Forgot_password_resets_it_with_the_mailed_code()
     {
         using var phone = new PhoneSession(Accepted);
         phone.Do("tap Forgot password?", $"type emailEntry {Robin}", "tap Next");
@@ -98,7 +98,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void Job4_change_password_when_signed_in_clears_the_fingerprint_credentials()
+    public void Change_password_when_signed_in_clears_the_fingerprint_credentials()
     {
         using var phone = new PhoneSession("{\"legal\":\"True\",\"useBio\":\"True\"}");
         phone.SignIn("sam.ortiz@example.com", "Canopy#2026");
@@ -117,7 +117,7 @@ public class AccountJobTests
     }
 
     [Fact]
-    public void Job5_sign_up_creates_an_account_that_signs_in_once_only()
+    public void Sign_up_creates_an_account_that_signs_in_once_only()
     {
         using var phone = new PhoneSession(Accepted);
         phone.Do("tap Sign up", "type ZipCode 9581", "type SSN 4321", "tap Next", "OK");

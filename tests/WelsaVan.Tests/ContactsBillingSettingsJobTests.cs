@@ -3,14 +3,14 @@ using System.Text.RegularExpressions;
 namespace WelsaVan.Tests;
 
 /// <summary>
-/// Jobs 10-12 walked on the phone stand-in.
+/// Contacts, billing and settings walked on the phone stand-in.
 /// </summary>
 public class ContactsBillingSettingsJobTests
 {
     const string Accepted = "{\"legal\":\"True\"}";
 
     [Fact]
-    public void Job10_contacts_dial_and_open_their_pages_and_rebuild_without_repeats()
+    public void Contacts_dial_and_open_their_pages_and_rebuild_without_repeats()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
@@ -50,7 +50,7 @@ public class ContactsBillingSettingsJobTests
     }
 
     [Fact]
-    public void Job11_billing_shows_the_bill_and_opens_pay_now_and_the_statement()
+    public void Billing_shows_the_bill_and_opens_pay_now_and_the_statement()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
@@ -76,7 +76,7 @@ public class ContactsBillingSettingsJobTests
     }
 
     [Fact]
-    public void Job12_settings_keep_privacy_choices_open_legal_pages_and_sign_out()
+    public void Settings_keep_privacy_choices_open_legal_pages_and_sign_out()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");

@@ -1,14 +1,15 @@
 namespace WelsaVan.Tests;
 
 /// <summary>
-/// Jobs 6-9 walked on the phone stand-in, as the family subscriber and as the group-107999 member.
+/// The member home, plan years, the provider page and the card walked on the phone stand-in, as the
+/// family subscriber and as the group-107999 member.
 /// </summary>
 public class MemberJobTests
 {
     const string Accepted = "{\"legal\":\"True\"}";
 
     [Fact]
-    public void Job6_member_home_shows_the_member_and_plan_and_calls_and_opens_the_plan()
+    public void Member_home_shows_the_member_and_plan_and_calls_and_opens_the_plan()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
@@ -29,7 +30,7 @@ public class MemberJobTests
     }
 
     [Fact]
-    public void Job7_switch_family_member_and_plan_year()
+    public void Switch_family_member_and_plan_year()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
@@ -50,7 +51,7 @@ public class MemberJobTests
     }
 
     [Fact]
-    public void Job8_provider_page_shows_the_doctor_calls_and_maps_and_without_one_offers_the_website()
+    public void Provider_page_shows_the_doctor_calls_and_maps_and_without_one_offers_the_website()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
@@ -71,7 +72,7 @@ public class MemberJobTests
     }
 
     [Fact]
-    public void Job9_member_card_turns_over_and_is_shared_by_email_and_fax()
+    public void Member_card_turns_over_and_is_shared_by_email_and_fax()
     {
         using var phone = new PhoneSession(Accepted);
         phone.SignIn("robin.quill@example.com", "Harbor#2026");
